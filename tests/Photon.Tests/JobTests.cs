@@ -59,6 +59,7 @@ namespace Photon.Tests
             Until(() => Roots("Bullet(Clone)").Any(g => Program.Get<Atom>(g.GetComponent<Bullet>(), "m_TargetAtom") == null));
             var escaped = Roots("Bullet(Clone)").First(g => Program.Get<Atom>(g.GetComponent<Bullet>(), "m_TargetAtom") == null);
             float escapedAt = Time.time;
+            Assert.Equal("Escape", escaped.GetComponent<AudioSource>().clip.name);
             Until(() => death == null);
             Assert.InRange(Time.time - appeared, 1, 1.1f);
 

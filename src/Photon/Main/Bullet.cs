@@ -80,7 +80,7 @@ namespace Photon.Main
             LevelStates.ActiveBullets++;
 
             m_AudioSource.loop = true;
-            m_AudioSource.clip = m_FireClip;
+            m_AudioSource.clip = m_EscapeClip;
             m_AudioSource.Play();
             StartCoroutine(FadeAudioRoutine());
         }
