@@ -23,23 +23,15 @@ namespace UnityEngine
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Copy(original, parent);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Copy(original, parent, null, default);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = Copy(original, null, false);
-            var top = copy as GameObject ?? ((Component)(Object)copy).gameObject;
-            top.transform.position = position;
-            top.transform.rotation = rotation;
-            top.Refresh();
-            return copy;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Copy(original, null, position, rotation);
 
         /// <summary>
         /// Copies the hierarchy with its components: references inside it point at the copies,
-        /// collections and materials are copied, and the copy wakes when it is active.
+        /// collections and materials are copied, and the copy, placed, wakes when it is active.
         /// </summary>
-        static T Copy<T>(T original, Transform parent, bool wake = true) where T : Object
+        static T Copy<T>(T original, Transform parent, Vector3? position, Quaternion rotation) where T : Object
         {
             var root = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -68,7 +60,12 @@ namespace UnityEngine
             top.name = root.name + "(Clone)";
             top.transform.parentField = null;
             top.transform.Attach(parent);
-            if (wake) top.Refresh();
+            if (position is Vector3 p)
+            {
+                top.transform.position = p;
+                top.transform.rotation = rotation;
+            }
+            top.Refresh();
             return (T)map[original];
         }
 
