@@ -223,8 +223,9 @@ public static class Program
             var electron = Get<Electron>(atom, "m_Electron");
             var label = Get<TextMesh>(electron, "lable");
             var rings = Enumerable.Range(0, atom.transform.childCount).Select(i => atom.transform.GetChild(i).GetComponent<CircleRenderer>()).Where(r => r != null)
-                .Select(r => string.Format(CultureInfo.InvariantCulture, "{0} {1} x{2}", Get<TextMesh>(r, "levelLabel").text,
-                    ColorName(Get<LineRenderer>(r, "line").materials[0].color), Get<LineRenderer>(r, "line").GetComponent<Animator>().GetFloat("SpeedMultiplier")));
+                .Select(r => (label: Get<TextMesh>(r, "levelLabel").text, line: Get<LineRenderer>(r, "line")))
+                .Select(r => string.Format(CultureInfo.InvariantCulture, "{0} {1} x{2}", r.label,
+                    ColorName(r.line.materials[0].color), r.line.GetComponent<Animator>().GetFloat("SpeedMultiplier")));
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}  electron {3:F2} {4}  rings: {5}", atom.name, (Vector2)atom.transform.position,
                 atom.State, electron.ElectronRadius, label.gameObject.activeSelf ? label.text : "-", string.Join(", ", rings)));
         }

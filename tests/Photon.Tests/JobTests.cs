@@ -56,8 +56,8 @@ namespace Photon.Tests
             Until(() => !a.gameObject.activeSelf);
             var death = Roots("Death(Clone)").Single();
             float appeared = Time.time;
-            Until(() => Roots("Bullet(Clone)").Any(g => Program.Get<Atom>(g.GetComponent<Bullet>(), "m_TargetAtom") == null));
-            var escaped = Roots("Bullet(Clone)").First(g => Program.Get<Atom>(g.GetComponent<Bullet>(), "m_TargetAtom") == null);
+            GameObject escaped = null;
+            Until(() => (escaped = Roots("Bullet(Clone)").FirstOrDefault(g => Program.Get<Atom>(g.GetComponent<Bullet>(), "m_TargetAtom") == null)) != null);
             float escapedAt = Time.time;
             Assert.Equal("Escape", escaped.GetComponent<AudioSource>().clip.name);
             Until(() => death == null);
