@@ -98,15 +98,15 @@ public class ScreenShake : MonoBehaviour
 
             float maxUnwantedShake = 0.25f;
 
-            // gives new position proportional to the amount of shakeIntensityFactor
+            // gives an offset from the rest position proportional to the amount of shakeIntensityFactor
             Vector2 newPos = NoiseGen.Shake2D(intensity * shakeIntensityFactor, frequency, noiseOctaves, roughness, lacunarity, burstFrequency, burstContrast, Time.time);
 
             // The step toward the noise target is capped at 0.25 units per axis per frame, so a
             // large intensity moves the transform gradually rather than jumping.
-            float changeXAmount = newPos.x - transform.position.x;
+            float changeXAmount = originalPos.x + newPos.x - transform.position.x;
             changeXAmount = Mathf.Clamp(changeXAmount, -maxUnwantedShake, maxUnwantedShake);
 
-            float changeYAmount = newPos.y - transform.position.y;
+            float changeYAmount = originalPos.y + newPos.y - transform.position.y;
             changeYAmount = Mathf.Clamp(changeYAmount, -maxUnwantedShake, maxUnwantedShake);
 
             // Z is kept so a camera keeps its depth while shaking.

@@ -176,6 +176,13 @@ namespace Photon.Tests
             shake.StopShake();
             Assert.Equal(rest, camera.position);
 
+            // A camera resting away from the origin shakes in place.
+            var away = new Vector3(5, 3, -10);
+            camera.position = away;
+            shake.StartShake();
+            Frames(0.2f);
+            Assert.True((camera.position - away).magnitude < 1, camera.position.ToString());
+
             var second = new GameObject("Second", typeof(ScreenShake));
             Assert.Throws<InvalidOperationException>(() => Engine.Step(Program.Frame));
             UnityEngine.Object.Destroy(second);
