@@ -82,18 +82,18 @@ public class ScreenShake : MonoBehaviour
 
             // how much we shake an amount proportional to the time we've been shaking to enforce fading in and out
             float shakeIntensityFactor = 1;
-            // Fade-in is checked first, so a shake shorter than shakeFadeInSeconds never reaches
-            // the fade-out branch and is cut off while still ramping up.
+            // Where the fade-in and fade-out overlap, as in the 0.3 second shake, the two factors
+            // multiply, so the intensity falls smoothly instead of dropping when the fade-in ends.
             float secondsLeft = secondsToShake - secondsShaking;
             if (secondsShaking < shakeFadeInSeconds)
             { //is the shake effect fading in
                 // Ramps 0 to 1, e.g. 0.1s into a 0.25s fade-in gives a factor of 0.4.
                 shakeIntensityFactor = secondsShaking / shakeFadeInSeconds;
             }
-            else if (secondsLeft < shakeFadeOutSeconds)
+            if (secondsLeft < shakeFadeOutSeconds)
             { // is the shake effect fading out
                 // Ramps back to 0, e.g. 0.05s left of a 0.1s fade-out gives 0.5.
-                shakeIntensityFactor = secondsLeft / shakeFadeOutSeconds;
+                shakeIntensityFactor *= secondsLeft / shakeFadeOutSeconds;
             }
 
             float maxUnwantedShake = 0.25f;
