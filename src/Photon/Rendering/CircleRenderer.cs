@@ -67,8 +67,8 @@ namespace Photon.Rendering {
 
     public void SetDirection(RotationDirection newDirection)
     {
-      if ((newDirection == CircleRenderer.RotationDirection.Clockwise && animator.speed < -float.Epsilon)
-          || (newDirection == CircleRenderer.RotationDirection.Counterclockwise && animator.speed > float.Epsilon))
+      if ((newDirection == CircleRenderer.RotationDirection.Clockwise && animator.GetFloat("SpeedMultiplier") < -float.Epsilon)
+          || (newDirection == CircleRenderer.RotationDirection.Counterclockwise && animator.GetFloat("SpeedMultiplier") > float.Epsilon))
       {
         ReverseDirection();
       }
