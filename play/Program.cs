@@ -157,12 +157,17 @@ public static class Program
         return go;
     }
 
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    static FieldInfo Field(object target, string field) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+    static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
 
     /// <summary>Reads a serialized field, as the editor's inspector would show it.</summary>
-    public static T Get<T>(object target, string field) =>
-        (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+    public static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
+
+    /// <summary>The atom's energy-level rings, innermost first.</summary>
+    public static CircleRenderer[] Rings(Atom atom) => Enumerable.Range(0, atom.transform.childCount)
+        .Select(i => atom.transform.GetChild(i).GetComponent<CircleRenderer>()).Where(r => r != null).ToArray();
 
     /// <summary>Runs one command, at least one frame of it, and returns what the game then shows.</summary>
     public static string Run(string line)
@@ -222,7 +227,7 @@ public static class Program
         {
             var electron = Get<Electron>(atom, "m_Electron");
             var label = Get<TextMesh>(electron, "lable");
-            var rings = Enumerable.Range(0, atom.transform.childCount).Select(i => atom.transform.GetChild(i).GetComponent<CircleRenderer>()).Where(r => r != null)
+            var rings = Rings(atom)
                 .Select(r => (label: Get<TextMesh>(r, "levelLabel").text, line: Get<LineRenderer>(r, "line")))
                 .Select(r => string.Format(CultureInfo.InvariantCulture, "{0} {1} x{2}", r.label,
                     ColorName(r.line.materials[0].color), r.line.GetComponent<Animator>().GetFloat("SpeedMultiplier")));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Photon.Animation;
 using Photon.Main;
-using Photon.Rendering;
 using UnityEngine;
 using Xunit;
 using static Photon.Tests.Game;
@@ -136,13 +135,13 @@ namespace Photon.Tests
         public void RingsFollowTheRunningSumsAndTheKeys()
         {
             Load(2);
-            var rings = Enumerable.Range(0, Find("E").transform.childCount)
-                .Select(i => Find("E").transform.GetChild(i).GetComponent<CircleRenderer>()).Where(r => r != null).ToArray();
-            float[] Speeds() => rings.Select(r => Program.Get<LineRenderer>(r, "line").GetComponent<Animator>().GetFloat("SpeedMultiplier")).ToArray();
+            var rings = Program.Rings(Find("E"));
+            var lines = rings.Select(r => Program.Get<LineRenderer>(r, "line")).ToArray();
+            float[] Speeds() => lines.Select(l => l.GetComponent<Animator>().GetFloat("SpeedMultiplier")).ToArray();
 
-            Assert.Equal(new[] { 1.2f, 1.5f }, rings.Select(r => (float)Math.Round(Vector2.Distance(Program.Get<LineRenderer>(r, "line").GetPosition(0), default), 4)));
+            Assert.Equal(new[] { 1.2f, 1.5f }, lines.Select(l => (float)Math.Round(Vector2.Distance(l.GetPosition(0), default), 4)));
             Assert.Equal(new[] { "2", "3" }, rings.Select(r => Program.Get<TextMesh>(r, "levelLabel").text));
-            Assert.Equal(new[] { Color.red, Color.white }, rings.Select(r => Program.Get<LineRenderer>(r, "line").materials[0].color));
+            Assert.Equal(new[] { Color.red, Color.white }, lines.Select(l => l.materials[0].color));
             Assert.Equal(new[] { 1f, -1f }, Speeds());
 
             Program.Run("key q");
