@@ -86,7 +86,7 @@ namespace Photon.Main
                                         && (atom.AbsorptionTest(energy)))
                 {
                     result.Add(atom);
-                };
+                }
 
             }
             return result;
@@ -98,13 +98,13 @@ namespace Photon.Main
         /// <returns> The number of active atoms. </returns>
         public static int GetNumberOfAtomsLive()
         {
-            int count = -0;
+            int count = 0;
             foreach (var atom in m_Atoms)
             {
                 if (atom.State == Atom.state.active)
                 {
                     count++;
-                };
+                }
 
             }
             return count;
@@ -122,7 +122,7 @@ namespace Photon.Main
                 if (atom.State == Atom.state.qued)
                 {
                     count++;
-                };
+                }
 
             }
             return count;
