@@ -132,18 +132,18 @@ namespace Photon.Levels
         {
             CheckLevelState();
 
-            bool control = false;
+            bool shift = false;
             if (Input.GetKey(KeyCode.LeftShift))
             {
-                control = true;
+                shift = true;
             }
 
-            if (control == true)
+            if (shift == true)
             {
                 // Shift plus a number key jumps to that scene index, from 1 up to count minus 1.
                 for (int i = 1; i < m_SceneList.Count; i++)
                 {
-                    if (Input.GetKeyDown((string.Empty + i)))
+                    if (Input.GetKeyDown(i.ToString()))
                     {
                         SetCurrentSceneIndex(i);
                         LoadCurrentIndexedScene();
