@@ -108,9 +108,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     public class SerializeField : Attribute { }
